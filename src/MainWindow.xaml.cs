@@ -78,21 +78,21 @@ namespace NorteDor
         #region Constructor
 
         /// <summary>
-        /// When the program is started with arguments it runs in console mode, and the window is
-        /// only initialised when no arguments are given.
+        /// When the program is started with arguments it runs in console mode: the window is
+        /// initialised but stays hidden, and the console loop shuts the application down.
         /// </summary>
         public MainWindow()
         {
+            Application.Current.DispatcherUnhandledException += Application_DispatcherUnhandledException;
             string[] args = Environment.GetCommandLineArgs();
             //args size
             if (args.Length > 1)
             {
                 //Console Mode
+                // Hidden keeps StartupUri from showing the window. useCmdArgs returns at its first
+                // await, so the rest of the constructor runs while the console loop goes on.
+                this.Visibility = Visibility.Hidden;
                 useCmdArgs(args);
-                // Shutdown is requested right after useCmdArgs returns. useCmdArgs returns at its
-                // first await, so the console loop is still running at that point. The rest of the
-                // constructor also runs, because the call does not return from it.
-                Application.Current.Shutdown();
             }
             
 
@@ -197,6 +197,7 @@ namespace NorteDor
             } while (!quit);
             cmd.ConsoleWrite("Operation Shutdown");
             cmd.pressAnykey();
+            Application.Current.Shutdown();
         }
 
         #endregion
@@ -687,8 +688,7 @@ namespace NorteDor
         #region Save Query
         private void SaveQuery()
         {
-            // The main window is disabled while the dialog is open. The query is saved even if the
-            // dialog is cancelled, and then it gets an empty bookmark name.
+            // The main window is disabled while the dialog is open. A cancelled dialog saves nothing.
             this.IsEnabled = false;
             SaveLoadQueries save = new SaveLoadQueries();
             string BookMarkString = "";
@@ -703,6 +703,7 @@ namespace NorteDor
             else
             {
                 this.IsEnabled = true;
+                return;
             }
             // This copy is never used; the live SEARCHviewMODEL is what gets saved.
             SearchViewModel sghvm = new SearchViewModel();
@@ -957,12 +958,10 @@ namespace NorteDor
                 // in effect.
                 if (int.TryParse(average, out number))
                 {
+                    EXPORTmodel.Average = number;
                     //If modell available
                     if (MEASUREMENTmodel != null)
                     {
-                        // Average is only stored when results already exist, so a value typed
-                        // before the first search is not applied.
-                        EXPORTmodel.Average = number;
                         ExportDataToPreview(MEASUREMENTmodel, false);
                     }
                 }
@@ -1036,6 +1035,7 @@ namespace NorteDor
             try
             {
                 PARSEviewMODEL.RawData = txtRawData.Text;
+                PARSEviewMODEL.DataHeader = rdbDataYes.IsChecked == true;
                 ParseData parse = new ParseData();
                 // The raw text is parsed twice: once into display rows and once into dictionaries
                 // for saving. Their keys and row order must match for the row delete and cell edit

@@ -515,9 +515,9 @@ namespace NorteDor
                     mm.Location = new Location() { Latitude = Latitude, Longitude = Longtitude };
                 }
 
-                // Every remaining column becomes a sensor DataModel. Columns under the fallback
-                // names (e.g. "Timestamp") are not in this list, so they are sent as data too.
-                string[] exclude = new string[] { this.Mtime, this.Mtag, this.Mlocation, this.Mnote, this.Mobject };
+                // Every remaining column becomes a sensor DataModel. Columns under the configured
+                // and the fallback names (e.g. "Timestamp") are left out.
+                string[] exclude = new string[] { this.Mtime, this.Mtag, this.Mlocation, this.Mnote, this.Mobject, "Timestamp", "Tag", "Location", "Note", "Object" };
                 mm.Data = setWholeDataModel(measurement, exclude);
 
             }
@@ -631,7 +631,7 @@ namespace NorteDor
         {
             int result = 0;
             Dictionary<string, string>.KeyCollection keys = dic.Keys;
-            string[] exclude = new string[] { this.Mtime, this.Mtag, this.Mlocation, this.Mnote, this.Mobject };
+            string[] exclude = new string[] { this.Mtime, this.Mtag, this.Mlocation, this.Mnote, this.Mobject, "Timestamp", "Tag", "Location", "Note", "Object" };
             foreach (var keyO in keys)
             {
                 string key = keyO.ToString();

@@ -255,14 +255,13 @@ namespace NorteDor
 				foreach (PropertyInfo pminfo in pminfos)
 				{
 					
-					// A property that was never set gives null here, and ToString on it would
-					// throw.
+					// A property that was never set gives null here, which counts as not a number.
 					object value = item.GetPropertyValue(pminfo.Name);					
 					
 
 					// Any text that parses as a number is summed, not just data columns. A numeric
 					// Object or Tag value gets averaged too.
-					if (double.TryParse(value.ToString(), out dd))
+					if (double.TryParse(value?.ToString(), out dd))
 					{
 						object previousValue = pm.GetPropertyValue(pminfo.Name);
 						double current = double.Parse(value.ToString());
@@ -301,7 +300,7 @@ namespace NorteDor
 			foreach (PropertyInfo pminfo in pminfos)
 			{
 				object o = pm.GetPropertyValue(pminfo.Name);
-				if (double.TryParse(o.ToString(), out dd))
+				if (double.TryParse(o?.ToString(), out dd))
 				{
 					dd = dd / rounding;
 					pm.SetPropertyValue(pminfo.Name, dd.ToString());

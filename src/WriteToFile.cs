@@ -2,6 +2,7 @@ using NorteDor.ServiceRef;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace NorteDor
 {
@@ -180,9 +181,10 @@ namespace NorteDor
                 //If its first time sets the model to exist
                 if (rowData == 0)
                 {
-                    // The first row of each group is taken by reference, not copied, so the sums
-                    // below overwrite the Data values of that element of the input array.
-                    currently = m;
+                    // The group sums into a copy of its first row, so the input array stays as it is.
+                    currently = new MeasurementModel { Object = m.Object, Tag = m.Tag, Timestamp = m.Timestamp,
+                        TimestampISO8601 = m.TimestampISO8601, Location = m.Location, Note = m.Note,
+                        Data = m.Data.Select(d => new DataModel { Tag = d.Tag, Value = d.Value }).ToArray() };
                 }
                 //when allready one in place
                 else
@@ -499,9 +501,9 @@ namespace NorteDor
                     }
                     if (m.Location != null)
                     {
-                        // With no headers the location is written through Location.ToString(), not
-                        // as latitude and longitude.
-                        sw.Write(m.Location.ToString() + exportMod.ColumnSeparator);
+                        sw.Write(m.Location.Latitude.ToString() +
+                            " " + m.Location.Longitude +
+                            exportMod.ColumnSeparator);
                     }
                     else
                     {
