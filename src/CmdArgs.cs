@@ -128,8 +128,8 @@ namespace NorteDor
         }
 
         /// <summary>
-        /// The program has no console of its own, so the first call opens one. Where kernel32 is
-        /// missing, it writes to the console there is.
+        /// The program has no console of its own, so the first call opens one. Where kernel32 or its
+        /// AllocConsole is missing, it writes to the console there is.
         /// </summary>
         public void ConsoleWrite(string text)
         {
@@ -140,7 +140,7 @@ namespace NorteDor
                 {
                     AllocConsole();
                 }
-                catch (DllNotFoundException)
+                catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
                 {
                 }
             }

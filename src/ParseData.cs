@@ -506,6 +506,7 @@ namespace NorteDor
                     Object = obj,
                     Tag = tag,
                     Timestamp = timestamp,
+                    Note = note,
                 };
 
                 // ParseLocation has already enforced these ranges; this check also keeps Location
