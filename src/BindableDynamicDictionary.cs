@@ -43,8 +43,7 @@ namespace NorteDor
 
         public override bool TryGetMember(GetMemberBinder binder, out object result)
         {
-            result = this[binder.Name];
-            return _values.ContainsKey(binder.Name);
+            return _values.TryGetValue(binder.Name, out result);
         }
 
         public override bool TrySetMember(SetMemberBinder binder, object value)

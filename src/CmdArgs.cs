@@ -85,9 +85,10 @@ namespace NorteDor
                 string headers = Get("headers");
                 if (headers != null)
                 {
-                    if (!headers.Equals("yes", StringComparison.OrdinalIgnoreCase) && !headers.Equals("no", StringComparison.OrdinalIgnoreCase))
+                    bool yes = headers.Equals("yes", StringComparison.OrdinalIgnoreCase);
+                    if (!yes && !headers.Equals("no", StringComparison.OrdinalIgnoreCase))
                         throw new ParseException("headers must be yes or no, not " + headers);
-                    export.ShowHeaders = headers.Equals("yes", StringComparison.OrdinalIgnoreCase);
+                    export.ShowHeaders = yes;
                 }
                 export.Average = ReadNumber("average") ?? export.Average;
                 return export;
