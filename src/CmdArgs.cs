@@ -100,13 +100,20 @@ namespace NorteDor
             }
         }
 
+        /// <summary>
+        /// Any failure but a cancel asks for new parameters, so the caller never tries the same
+        /// ones again.
+        /// </summary>
         public async Task<MeasurementModel[]> GetMeasurementsAsync(MeasurementQueryModel query)
         {
             try
             {
-                return await new GetAndSetMeasurements().GetMeasurementsAsync(query);
+                MeasurementModel[] measurements = await new GetAndSetMeasurements().GetMeasurementsAsync(query);
+                if (measurements == null)
+                    AskAgain("No measurements were returned.");
+                return measurements;
             }
-            catch (GetAndSetMeasurements.ClientException e)
+            catch (Exception e) when (!(e is GetAndSetMeasurements.CancelledException))
             {
                 AskAgain(e.Message);
                 return null;

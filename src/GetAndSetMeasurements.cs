@@ -63,9 +63,8 @@ namespace NorteDor
                 // land in the OperationCanceledException catch below.
                 await client.GetMeasurementsAsync(query).ContinueWith(antecedent =>
                 {
-                    // A null result makes GetType throw inside the continuation. That faults it
-                    // with NullReferenceException, which is not caught below.
-                    if (antecedent.Result.GetType() == typeof(MeasurementModel[]))
+                    // A null result is handed back as null.
+                    if (antecedent.Result?.GetType() == typeof(MeasurementModel[]))
                     {
                         int x = antecedent.Result.GetLength(0);
                         mod = new MeasurementModel[x];
@@ -114,18 +113,18 @@ namespace NorteDor
             var client = new MeasurementsServiceClient();
             var token = sourceForSendingMeasurement.Token;
             SaveResult result = null;
-            // A cancellation requested before this call starts throws OperationCanceledException
-            // outside the try. It is not turned into CancelledException, and the source stays
-            // cancelled until ResetCancellationTokenSources is called.
+            // A cancellation requested before this call starts ends it as cancelled, and the source
+            // is replaced so that later sends run.
             if (sourceForSendingMeasurement.IsCancellationRequested)
             {
-                token.ThrowIfCancellationRequested();
+                sourceForSendingMeasurement = new CancellationTokenSource();
+                throw new CancelledException("Operation Cancelled!");
             }
             try
             {
                 await client.SaveMeasurementPackageAsync(package).ContinueWith(antecedent =>
                 {
-                    if (antecedent.Result.GetType() == typeof(SaveResult))
+                    if (antecedent.Result?.GetType() == typeof(SaveResult))
                     {
                         result = antecedent.Result;
                     }
@@ -195,7 +194,7 @@ namespace NorteDor
                 // Failures and cancellation take the same path as in GetMeasurementsAsync.
                 await client.GetSensorsAsync(pw).ContinueWith(antecedent =>
                 {
-                    if (antecedent.Result.GetType() == typeof(SensorModel[]))
+                    if (antecedent.Result?.GetType() == typeof(SensorModel[]))
                     {
                         model = antecedent.Result;
                     }

@@ -145,8 +145,9 @@ namespace NorteDor
 
         /// <summary>
         /// Console loop. It repeats until a write reports success or a CancelledException is
-        /// caught. If "key" is missing it prompts for new parameters and tries again. If the query
-        /// or export model comes back null, it loops again with the same arguments.
+        /// caught. If "key" is missing it prompts for new parameters and tries again. When the query,
+        /// export model or measurements come back null, CmdArgs has already asked for new
+        /// parameters, and the next round uses them.
         /// </summary>
         async private void useCmdArgs(string[] args)
         {
@@ -416,11 +417,11 @@ namespace NorteDor
                         char[] splitArr = { '/', ' ' };
                         String[] SplitDateArr = SEARCHviewMODEL.TimerangeStart.Split(splitArr);
                         // Rebuilds TimerangeStart day-first, taking five parts split on '/' and '
-                        // ' (month, day, year, time, AM/PM). The result is then read with the
-                        // current culture by DateTime.Parse.
+                        // ' (month, day, year, time, AM/PM). The result is read day-first whatever
+                        // the current culture.
                         String Dt1 = SplitDateArr[1] + "/" + SplitDateArr[0] + "/" + SplitDateArr[2] + " " + SplitDateArr[3] + " " + SplitDateArr[4];
 
-                        parsedDate = DateTime.Parse(Dt1);
+                        parsedDate = DateTime.ParseExact(Dt1, "d/M/yyyy h:mm:ss tt", CultureInfo.InvariantCulture);
 
                         //Add one minute (Wanted behaviour)                            
                         parsedDate = parsedDate.AddMinutes(1);
@@ -1042,6 +1043,8 @@ namespace NorteDor
                 // handlers to find the right entries.
                 PARSEDcollectionDYNAMIC = parse.ParseDynamic(PARSEviewMODEL);
                 PARSEDcollectionDICTIONARY = parse.ParseDictionary(PARSEviewMODEL);
+                // The new grid shows the parsed headers, so earlier renames are dropped.
+                CHANGEDheaders = new Dictionary<string, string>();
 
                 DataGridParsedData.ItemsSource = PARSEDcollectionDYNAMIC;
                 //Reset columns
@@ -1115,12 +1118,12 @@ namespace NorteDor
             {
                 ProgressBarSaveData.IsIndeterminate = true;
                 btnDataSave.IsEnabled = false;
-                ObservableCollection<Dictionary<string, string>> ColDic = PARSEDcollectionDICTIONARY;
+                ObservableCollection<Dictionary<string, string>> ColDic = new ObservableCollection<Dictionary<string, string>>(PARSEDcollectionDICTIONARY.Select(row => new Dictionary<string, string>(row)));
                 Dictionary<string,string>.KeyCollection keyColl = CHANGEDheaders.Keys;
 
                 #region Renaming previous dictionary collection keys according to "changed keys" list
                 // Each recorded rename is applied to every row. On failure the field is pointed at
-                // ColDic, which is the same instance, so changes already made are not undone.
+                // ColDic, a copy taken before, so changes already made are undone.
                 foreach (string key in keyColl)
                 {
                     if(RenameKeysFromCollection(PARSEDcollectionDICTIONARY, key, CHANGEDheaders[key]) == false)
@@ -1254,6 +1257,14 @@ namespace NorteDor
             {
                 DataGridColumn target = placementTarget.Column;
                 string header = placementTarget.Column.Header.ToString();
+                // A renamed column is still under its original header in the dictionaries, and its
+                // rename is dropped so that Save data does not bring the column back.
+                string original = CHANGEDheaders.FirstOrDefault(t => t.Value == header).Key;
+                if (original != null)
+                {
+                    CHANGEDheaders.Remove(original);
+                    header = original;
+                }
                 DeleteKeysFromCollection(PARSEDcollectionDICTIONARY, header);
                 DeleteColumn(DataGridParsedData, target);
             }
@@ -1517,6 +1528,8 @@ namespace NorteDor
                     }
                     else if (!deleteDictionaryFromCollection(sender, e))
                     {
+                        // The grid keeps the rows too, so that it shows what Save data uploads.
+                        e.Handled = true;
                         MessageBox.Show("Couldn't successfully delete all the rows", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
                     }
                 }
@@ -1529,8 +1542,8 @@ namespace NorteDor
 
         /// <summary>
         /// Finds each selected row's dictionary by comparing every dynamic member as a string. It
-        /// removes the matches from both collections only after all of them are found. If two rows
-        /// are identical, the first one found is removed.
+        /// removes the matches from both collections only after all of them are found. Each selected
+        /// row takes one dictionary not yet taken, so of identical rows the first ones are removed.
         /// </summary>
         private bool deleteDictionaryFromCollection(Object sender, ExecutedRoutedEventArgs e)
         {
@@ -1564,6 +1577,10 @@ namespace NorteDor
                     i = properties.Count();
                     foreach (Dictionary<string, string> item in PARSEDcollectionDICTIONARY)
                     {
+                        if (itemCollectionDictionary.Contains(item))
+                        {
+                            continue;
+                        }
                         int j = 0;
                         foreach (string property in properties)
                         {
@@ -1580,8 +1597,8 @@ namespace NorteDor
                                     if (itemCollectionDynamic.Count == count)
                                     {
                                         // Returns true only when every selected row was matched.
-                                        // Otherwise nothing is removed from the dictionaries,
-                                        // while the grid's own delete still goes ahead.
+                                        // Otherwise nothing is removed, and the delete handler
+                                        // stops the grid's own delete too.
                                         if (deleteFromCollection(itemCollectionDictionary, PARSEDcollectionDICTIONARY) && deleteFromCollection(itemCollectionDynamic, PARSEDcollectionDYNAMIC))
                                         {
                                             success = true;
@@ -1596,7 +1613,7 @@ namespace NorteDor
                                 break;
                             }
                         }
-                        if (success)
+                        if (success || itemCollectionDictionary.Contains(item))
                         {
                             break;
                         }

@@ -197,13 +197,23 @@ namespace NorteDor
             {
 
                 string[] cells = firstrow.Split(coldelimiter);
-                // Empty header cells are dropped, so a header row "a;;b" yields two headers and
-                // later columns shift left against the data cells.
+                // An empty header cell before a named one is named by its position, as columns are
+                // when the first row is not a header, so "a;;b" gives a, sensor 1, b and the data
+                // cells keep their columns. Empty cells after the last name are dropped.
+                int empty = 0;
                 foreach (var cell in cells)
                 {
                     if (!string.IsNullOrEmpty(cell))
                     {
+                        for (; empty > 0; empty--)
+                        {
+                            result.Add("sensor " + result.Count);
+                        }
                         result.Add(cell);
+                    }
+                    else
+                    {
+                        empty++;
                     }
                 }
             }
@@ -607,9 +617,8 @@ namespace NorteDor
             {
                 List<MeasurementModel> measurementPacket = new List<MeasurementModel>();
                 var first = collection.FirstOrDefault();
-                // Reads Keys of the first row, which throws NullReferenceException when the
-                // collection is empty, so an empty collection never produces an empty package.
-                _ = first.Keys;
+                // An empty collection, such as data with only a header row, gives an empty package.
+                _ = first?.Keys;
                 foreach (var measurement in collection)
                 {
                     token.ThrowIfCancellationRequested();

@@ -180,7 +180,7 @@ namespace NorteDor
 		}
 
 		/// <summary>
-		/// Caps the row count at 100, or 100 times the group size when averaging, so that about 100
+		/// Caps the row count at 100, or 100 times the group size when averaging, so that at most 100
 		/// rows remain after grouping. Example: Average 5 gives a cap of 500.
 		/// </summary>
 		private List<PreviewModel> SetList()
@@ -212,8 +212,7 @@ namespace NorteDor
 				}
 				retList.Add(pm);
 				helpVariable++;
-				// The check comes after the add, so one row more than dbLimit is kept.
-				if (helpVariable > dbLimit)
+				if (helpVariable >= dbLimit)
 				{
 					break;
 				}
@@ -236,18 +235,20 @@ namespace NorteDor
 		}
 
 		/// <summary>
-		/// Sums every column that parses as a number across Rounding rows, then divides by the
-		/// number of rows in the group. The last group can be shorter. Example: 7 rows with
-		/// Rounding 3 gives averages over 3, 3 and 1 rows. ListPm must not be empty.
+		/// Sums every data column that parses as a number across Rounding rows, then divides it by
+		/// the number of rows in the group that gave it a number. The last group can be shorter.
+		/// Example: 7 rows with Rounding 3 gives averages over 3, 3 and 1 rows. The fixed columns
+		/// keep the text of the group's last row.
 		/// </summary>
 		public List<PreviewModel> Average(List<PreviewModel> ListPm, int Rounding)
 		{
 			List<PreviewModel> rtnList = new List<PreviewModel>();
-			PropertyInfo[] pminfos = ListPm[0].GetProperties();
 			PreviewModel pm = new PreviewModel();
+			PropertyInfo[] pminfos = pm.GetProperties();
+			string[] fixedColumns = { "Object", "Tag", "Timestamp", "Location", "Note" };
 
 			int roundNum = 0;
-			int count = 0;
+			Dictionary<string, int> count = new Dictionary<string, int>();
 			double dd;
 			foreach (PreviewModel item in ListPm)
 			{
@@ -259,24 +260,29 @@ namespace NorteDor
 					object value = item.GetPropertyValue(pminfo.Name);					
 					
 
-					// Any text that parses as a number is summed, not just data columns. A numeric
-					// Object or Tag value gets averaged too.
-					if (double.TryParse(value?.ToString(), out dd))
+					// A data column's text that parses as a number is summed. Other text is kept only
+					// until the group's first number, so a row that lacks the tag leaves the sum.
+					if (!fixedColumns.Contains(pminfo.Name) && double.TryParse(value?.ToString(), out dd))
 					{
 						object previousValue = pm.GetPropertyValue(pminfo.Name);
 						double current = double.Parse(value.ToString());
-						if (previousValue != null)
+						if (count.ContainsKey(pminfo.Name))
 						{
 							value = (current + double.Parse(previousValue.ToString())).ToString();
+							count[pminfo.Name]++;
 						}
 						else
 						{
 							value = current.ToString();
+							count[pminfo.Name] = 1;
 						}
+					}
+					else if (count.ContainsKey(pminfo.Name))
+					{
+						continue;
 					}
 					pm.SetPropertyValue(pminfo.Name, value);
 				}
-				count++;
 				roundNum++;
 				// The second clause closes the last, partial group.
 				if (roundNum % Rounding == 0 && roundNum != 0 || roundNum == ListPm.Count)
@@ -284,25 +290,25 @@ namespace NorteDor
 					RoundAverage(pm, count);
 					rtnList.Add(pm);
 					pm = new PreviewModel();
-					count = 0;
+					count = new Dictionary<string, int>();
 				}
 			}
 			return rtnList;
 		}
 
 		/// <summary>
-		/// Divides each numeric property by the row count, turning the running sums into means.
+		/// Divides each summed property by its row count, turning the running sums into means.
 		/// </summary>
-		private PreviewModel RoundAverage(PreviewModel pm, int rounding)
+		private PreviewModel RoundAverage(PreviewModel pm, Dictionary<string, int> rounding)
 		{
 			PropertyInfo[] pminfos = pm.GetProperties();
 			double dd;
 			foreach (PropertyInfo pminfo in pminfos)
 			{
 				object o = pm.GetPropertyValue(pminfo.Name);
-				if (double.TryParse(o?.ToString(), out dd))
+				if (rounding.ContainsKey(pminfo.Name) && double.TryParse(o?.ToString(), out dd))
 				{
-					dd = dd / rounding;
+					dd = dd / rounding[pminfo.Name];
 					pm.SetPropertyValue(pminfo.Name, dd.ToString());
 				}
 			}

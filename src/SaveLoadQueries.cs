@@ -89,11 +89,9 @@ namespace NorteDor
 						}
 					}
 				}
+				File.Delete(GetPath());
+				File.Copy(GetTempPath(), GetPath());
 			}
-			// Runs even when the file is missing. File.Copy then needs temp.txt to exist from an
-			// earlier run.
-			File.Delete(GetPath());
-			File.Copy(GetTempPath(), GetPath());
 		}
 
 		public List<String> GetSavedQueriesList()

@@ -163,6 +163,9 @@ namespace NorteDor
             //Single measurement to contain every n time data
             MeasurementModel currently = new MeasurementModel();
 
+            //How many rows of the group gave a value for each tag
+            Dictionary<string, int> valueCounts = new Dictionary<string, int>();
+
             //counter for n amount of measurements
             int dataCounter = round;
 
@@ -185,28 +188,33 @@ namespace NorteDor
                     currently = new MeasurementModel { Object = m.Object, Tag = m.Tag, Timestamp = m.Timestamp,
                         TimestampISO8601 = m.TimestampISO8601, Location = m.Location, Note = m.Note,
                         Data = m.Data.Select(d => new DataModel { Tag = d.Tag, Value = d.Value }).ToArray() };
+                    valueCounts = new Dictionary<string, int>();
+                    foreach (DataModel d in currently.Data)
+                    {
+                        valueCounts[d.Tag] = d.Value == null ? 0 : 1;
+                    }
                 }
                 //when allready one in place
                 else
                 {
                     //Goes every data in measurement
-                    foreach (DataModel mAll in currently.Data)
+                    foreach (DataModel mIn in m.Data)
                     {
-                        // Data is matched by Tag, not by position. A tag in a later row that the
-                        // group's first row lacks is dropped, and a tag missing from a later row
-                        // still gets divided by the full group size.
-                        string tag = mAll.Tag;
-                        foreach (DataModel mIn in m.Data)
+                        // Data is matched by Tag, not by position. A tag that the group's earlier
+                        // rows lack joins the group, and each tag is later divided by the number
+                        // of rows that gave it a value.
+                        DataModel mAll = currently.Data.FirstOrDefault(d => d.Tag == mIn.Tag);
+                        if (mAll == null)
                         {
-                            //Checks if tags are equal
-                            if (mIn.Tag == tag)
-                            {
-                                //Sets currently value to be sum of same val in next measurement
-                                mAll.Value = mAll.Value + mIn.Value;
-                                // Only the first entry with a matching tag is added, so a
-                                // duplicate tag in the same row counts once.
-                                break;
-                            }
+                            mAll = new DataModel { Tag = mIn.Tag };
+                            currently.Data = currently.Data.Concat(new[] { mAll }).ToArray();
+                            valueCounts[mIn.Tag] = 0;
+                        }
+                        if (mIn.Value != null)
+                        {
+                            //Sets currently value to be sum of same val in next measurement
+                            mAll.Value = (mAll.Value ?? 0) + mIn.Value;
+                            valueCounts[mIn.Tag]++;
                         }
                     }
 
@@ -225,7 +233,7 @@ namespace NorteDor
                 if (counter % dataCounter == 0 || counter == mMod.Length)
                 {
                     //Sends to round to make an average
-                    Round(currently, rowData);
+                    Round(currently, valueCounts);
 
                     //Insert the averaged data
                     roundedList[roundPlace] = currently;
@@ -250,15 +258,15 @@ namespace NorteDor
         /// Makes all data values the average when summed
         /// </summary>
         /// <param name="m">Single measurement</param>
-        /// <param name="round">Counter how many sums happened</param>
+        /// <param name="round">How many rows of the group gave a value for each tag</param>
         /// <returns>Average model</returns>
-        private static MeasurementModel Round(MeasurementModel m, int round)
+        private static MeasurementModel Round(MeasurementModel m, Dictionary<string, int> round)
         {
             foreach (DataModel d in m.Data)
             {
-                // Averages over the rows actually summed in this group. Example: values 2, 4 and 6
-                // over a group of 3 give 12 / 3 = 4.
-                d.Value = d.Value / round;
+                // Averages over the rows of this group that gave the tag a value. Example: values
+                // 2 and 6 in a group of 3 whose other row lacks the tag give 8 / 2 = 4.
+                d.Value = d.Value / round[d.Tag];
             }
             return m;
         }
@@ -348,7 +356,7 @@ namespace NorteDor
                         //Object on row
                         if (m.Object != null)
                         {
-                            sw.Write(m.Object.ToString() + exportMod.ColumnSeparator);
+                            sw.Write(quoteCell(m.Object.ToString(), exportMod) + exportMod.ColumnSeparator);
                         }
                         else
                         {
@@ -357,7 +365,7 @@ namespace NorteDor
                         //Tag on row
                         if (m.Tag != null)
                         {
-                            sw.Write(m.Tag.ToString() + exportMod.ColumnSeparator);
+                            sw.Write(quoteCell(m.Tag.ToString(), exportMod) + exportMod.ColumnSeparator);
                         }
                         else
                         {
@@ -390,7 +398,7 @@ namespace NorteDor
                         //Note field on row
                         if (m.Note != null)
                         {
-                            sw.Write(m.Note.ToString() + exportMod.ColumnSeparator);
+                            sw.Write(quoteCell(m.Note.ToString(), exportMod) + exportMod.ColumnSeparator);
                         }
                         else
                         {
@@ -410,6 +418,21 @@ namespace NorteDor
                 }
             }
             catch (Exception) { throw; }
+        }
+
+        /// <summary>
+        /// Puts a text cell in double quotes, doubling its own quotes, when it holds the column or
+        /// row separator, a quote or a line break, so that it stays one cell.
+        /// </summary>
+        private static string quoteCell(string cell, Exportmodel exportMod)
+        {
+            if ((!string.IsNullOrEmpty(exportMod.ColumnSeparator) && cell.Contains(exportMod.ColumnSeparator)) ||
+                (!string.IsNullOrEmpty(exportMod.RowSeparator) && cell.Contains(exportMod.RowSeparator)) ||
+                cell.IndexOfAny(new[] { '"', '\r', '\n' }) >= 0)
+            {
+                return "\"" + cell.Replace("\"", "\"\"") + "\"";
+            }
+            return cell;
         }
 
         /// <summary>
@@ -477,7 +500,7 @@ namespace NorteDor
                     datas = new Dictionary<string, string>();
                     if (m.Object != null)
                     {
-                        sw.Write(m.Object.ToString() + exportMod.ColumnSeparator);
+                        sw.Write(quoteCell(m.Object.ToString(), exportMod) + exportMod.ColumnSeparator);
                     }
                     else
                     {
@@ -485,7 +508,7 @@ namespace NorteDor
                     }
                     if (m.Tag != null)
                     {
-                        sw.Write(m.Tag.ToString() + exportMod.ColumnSeparator);
+                        sw.Write(quoteCell(m.Tag.ToString(), exportMod) + exportMod.ColumnSeparator);
                     }
                     else
                     {
@@ -511,7 +534,7 @@ namespace NorteDor
                     }
                     if (m.Note != null)
                     {
-                        sw.Write(m.Note.ToString() + exportMod.ColumnSeparator);
+                        sw.Write(quoteCell(m.Note.ToString(), exportMod) + exportMod.ColumnSeparator);
                     }
                     else
                     {

@@ -48,6 +48,17 @@ namespace NorteDor.Tests
         }
 
         [Fact]
+        public void EmptyHeaderCellKeepsTheColumnsInPlace()
+        {
+            ParseViewModel options = new ParseViewModel { RawData = "time;;temp;\n2020-01-02T10:00:00;x;1;", DataHeader = true, DataRowSeparator = "\n" };
+            BindableDynamicDictionary row = Assert.Single(new ParseData().ParseDynamic(options));
+
+            Assert.Equal(new[] { "time", "sensor 1", "temp" }, row.GetDynamicMemberNames());
+            Assert.Equal("x", row["sensor 1"]);
+            Assert.Equal("1", row["temp"]);
+        }
+
+        [Fact]
         public void EmptyRawDataIsRefused()
         {
             ParseException error = Assert.Throws<ParseException>(() => new ParseData().ParseDynamic(Options("", true)));
@@ -73,6 +84,15 @@ namespace NorteDor.Tests
             Assert.Equal(new[] { "temp", "hum" }, measurement.Data.Select(d => d.Tag));
             Assert.Equal(1, measurement.Data[0].Value);
             Assert.Null(measurement.Data[1].Value);
+        }
+
+        [Fact]
+        public void HeaderOnlyDataGivesAnEmptyPackage()
+        {
+            ParseData parse = new ParseData();
+            MeasurementPackage package = parse.MakeMeasurementPackageAsync(parse.ParseDictionary(Options("Timestamp;temp", true)));
+
+            Assert.Empty(package.Measurements);
         }
 
         [Theory]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using NorteDor.ServiceRef;
 using Xunit;
 
@@ -83,6 +84,17 @@ namespace NorteDor.Tests
             Exception error = Assert.ThrowsAny<Exception>(() => cmd.SetExportModel(dic));
             Assert.Equal("CancelledException", error.GetType().Name);
             Assert.Contains("directory is required", written.ToString());
+        }
+
+        [Fact]
+        public async Task FailedFetchAsksAgainAndTakesTheNewLine()
+        {
+            // No service endpoint is configured for the tests, so the fetch fails.
+            Dictionary<string, string> dic = Arguments();
+            Console.SetIn(new StringReader("key=other-key" + Environment.NewLine));
+
+            Assert.Null(await cmd.GetMeasurementsAsync(cmd.SetQuery(dic)));
+            Assert.Equal("other-key", cmd.SetQuery(dic).Key);
         }
 
         [Fact]

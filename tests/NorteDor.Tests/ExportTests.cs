@@ -84,6 +84,31 @@ namespace NorteDor.Tests
         }
 
         [Fact]
+        public void AveragedExportDividesEachTagByTheRowsThatHaveIt()
+        {
+            MeasurementModel[] measurements =
+            {
+                Measurements.Make("boat", "a", "2020-01-01 10:00", "temp", 1, "hum", 50),
+                Measurements.Make("boat", "a", "2020-01-01 11:00", "temp", 3),
+                Measurements.Make("boat", "a", "2020-01-01 12:00", "temp", 5, "wind", 8),
+            };
+
+            Assert.Equal("Object;Tag;Timestamp;Location;Note;temp;hum;wind;|" + Environment.NewLine +
+                "boat;a;2020-01-01 12:00;65 25;note;3;50;8;|" + Environment.NewLine,
+                Export(measurements, Options(true, 3)));
+        }
+
+        [Fact]
+        public void TextHoldingTheSeparatorOrALineBreakIsQuoted()
+        {
+            MeasurementModel measurement = Measurements.Make("boat;1", "a", "2020-01-01 10:00", "temp", 1);
+            measurement.Note = "say \"hi\"\nthen";
+
+            Assert.Equal("\"boat;1\";a;2020-01-01 10:00;65 25;\"say \"\"hi\"\"\nthen\";1;|" + Environment.NewLine,
+                Export(new[] { measurement }, Options(false)));
+        }
+
+        [Fact]
         public void BadFilenameAndMissingDirectoryAreRefused()
         {
             Exportmodel export = new Exportmodel();

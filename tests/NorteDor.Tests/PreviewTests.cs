@@ -52,6 +52,7 @@ namespace NorteDor.Tests
             Assert.Equal("60", ((BindableDynamicDictionary)rows[0])["hum"]);
             Assert.Equal("5", ((BindableDynamicDictionary)rows[1])["temp"]);
             Assert.Equal("90", ((BindableDynamicDictionary)rows[1])["hum"]);
+            Assert.Empty(Preview(new MeasurementModel[0], 2));
         }
 
         [Fact]
@@ -59,12 +60,13 @@ namespace NorteDor.Tests
         {
             MeasurementModel[] measurements =
             {
-                Measurements.Make("boat", "a", "2020-01-01 10:00", "temp", 1),
-                Measurements.Make("boat", "a", "2020-01-01 11:00", "temp", 3, "wind", 8),
+                Measurements.Make("boat", "a", "2020-01-01 10:00", "temp", 1, "wind", 8),
+                Measurements.Make("boat", "a", "2020-01-01 11:00", "temp", 3),
             };
 
             BindableDynamicDictionary row = Assert.Single(Preview(measurements, 2));
             Assert.Equal("2", row["temp"]);
+            Assert.Equal("8", row["wind"]);
         }
     }
 }
