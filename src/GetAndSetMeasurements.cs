@@ -26,17 +26,17 @@ namespace NorteDor
             // With throwOnFirstException true, the first exception thrown by a registered callback
             // propagates at once. Otherwise all callbacks run and their exceptions are gathered
             // into an AggregateException.
-            sourceForSensors.Cancel(throwOnFirstException); ;
+            sourceForSensors.Cancel(throwOnFirstException);
         }
         public async Task CancelSendMeasurementPackageAsync(bool throwOnFirstException) 
         {
             await Task.Delay(0);
-            sourceForSendingMeasurement.Cancel(throwOnFirstException);;
+            sourceForSendingMeasurement.Cancel(throwOnFirstException);
         }
         public async Task CancelGetMeasurementsAsync(bool throwOnFirstException) 
         {
             await Task.Delay(0);
-            sourceForMeasurementSearch.Cancel(throwOnFirstException); ;
+            sourceForMeasurementSearch.Cancel(throwOnFirstException);
         }
         
         // Use this if you want to reset CancellationTokenSources
@@ -66,8 +66,6 @@ namespace NorteDor
                     // A null result is handed back as null.
                     if (antecedent.Result?.GetType() == typeof(MeasurementModel[]))
                     {
-                        int x = antecedent.Result.GetLength(0);
-                        mod = new MeasurementModel[x];
                         mod = antecedent.Result;
                     }
                     else

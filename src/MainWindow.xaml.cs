@@ -188,7 +188,7 @@ namespace NorteDor
                 }
                 catch (Exception e)
                 {
-                    cmd.ConsoleWrite(e.Message.ToString());
+                    cmd.ConsoleWrite(e.Message);
                     Type err = e.GetType();
                     // Compared by type name rather than by catch type, so any exception class
                     // named CancelledException ends the loop.
@@ -276,7 +276,7 @@ namespace NorteDor
             {
                 // Writes an empty string to the clipboard once at startup and swallows a
                 // COMException if the clipboard is busy, so this does not stop window setup.
-                System.Windows.Clipboard.SetData(DataFormats.Text, (System.Object)"");
+                System.Windows.Clipboard.SetData(DataFormats.Text, "");
             }
             catch (System.Runtime.InteropServices.COMException)
             {
@@ -339,12 +339,12 @@ namespace NorteDor
                 if (!String.IsNullOrEmpty(SEARCHviewMODEL.TimerangeStart))
                 {
                     var startTime = CheckDatetime(SEARCHviewMODEL.TimerangeStart);
-                    query.From = ((DateTimeOffset?)startTime);
+                    query.From = startTime;
                 }
                 if(!String.IsNullOrEmpty(SEARCHviewMODEL.TimerangeEnd))
                 {
                     var endTime = CheckDatetime(SEARCHviewMODEL.TimerangeEnd);
-                    query.To = ((DateTimeOffset?)endTime);
+                    query.To = endTime;
                 }
                 //Take
                 query.Take = SEARCHviewMODEL.Take;
@@ -445,7 +445,7 @@ namespace NorteDor
             for (int i = 0; i < lsv.SelectedItems.Count; i++)
             {
                 enumerator.MoveNext();
-                var current = (enumerator.Current as SensorViewModel).Select = !(enumerator.Current as SensorViewModel).Select;
+                (enumerator.Current as SensorViewModel).Select = !(enumerator.Current as SensorViewModel).Select;
             }
         }
 
@@ -501,7 +501,6 @@ namespace NorteDor
         /// </summary>
         async private void PopulateSensorCollection(SensorModel[] sensors, ObservableCollection<SensorViewModel> collection)
         {
-            bool succesfull = true;
             try
             {
                 collection.Clear();
@@ -519,10 +518,9 @@ namespace NorteDor
         {
             try
             {
-                var SENDER = sender as PasswordBox;
                 // Errors from the service are swallowed, so a wrong key just leaves the list as it
                 // was.
-                var sensors = await CLIENT.GetSensorsAsync(SENDER.Password);
+                var sensors = await CLIENT.GetSensorsAsync(sender.Password);
                 //Populate sensors inside listview (clears and sets required data)
                 PopulateSensorCollection(sensors, collection);
             }
@@ -706,12 +704,6 @@ namespace NorteDor
                 this.IsEnabled = true;
                 return;
             }
-            // This copy is never used; the live SEARCHviewMODEL is what gets saved.
-            SearchViewModel sghvm = new SearchViewModel();
-            sghvm.Obj = SEARCHviewMODEL.Obj;
-            sghvm.Tag = SEARCHviewMODEL.Tag;
-            sghvm.Take = SEARCHviewMODEL.Take;
-
             //Get all sensors that were selected
             string sensors = "";
             foreach (SensorViewModel sensor in lstvSensors.Items)
@@ -1088,7 +1080,7 @@ namespace NorteDor
                 //Fix for COM exception
                 try
                 {
-                    System.Windows.Clipboard.SetData(DataFormats.Text, (System.Object)sb.ToString());
+                    System.Windows.Clipboard.SetData(DataFormats.Text, sb.ToString());
                 }
                 catch (System.Runtime.InteropServices.COMException)
                 {

@@ -98,7 +98,6 @@ namespace NorteDor
         {
             try
             {
-                List<string[]> strings = new List<string[]>();
                 // Empty or null RawData throws a ParseException instead of returning an empty
                 // collection.
                 if (CheckRawData(PvM))
@@ -127,7 +126,6 @@ namespace NorteDor
         {
             try
             {
-                List<string[]> strings = new List<string[]>();
                 if (CheckRawData(PvM))
                 {
                     PvM = checkAndSetSeparators(PvM);
@@ -437,7 +435,6 @@ namespace NorteDor
             try
             {
                 List<MeasurementModel> measurementPacket = new List<MeasurementModel>();
-                var first = collection.FirstOrDefault();
                 foreach (var bd in collection)
                 {
                     token.ThrowIfCancellationRequested();
@@ -616,14 +613,11 @@ namespace NorteDor
             try
             {
                 List<MeasurementModel> measurementPacket = new List<MeasurementModel>();
-                var first = collection.FirstOrDefault();
                 // An empty collection, such as data with only a header row, gives an empty package.
-                _ = first?.Keys;
                 foreach (var measurement in collection)
                 {
                     token.ThrowIfCancellationRequested();
-                    Dictionary<string, string> dic = measurement;
-                    MeasurementModel mm = MakeMeasurementModel(dic);
+                    MeasurementModel mm = MakeMeasurementModel(measurement);
                     measurementPacket.Add(mm);
                 }
                 packet.Measurements = measurementPacket.ToArray();
@@ -642,9 +636,8 @@ namespace NorteDor
             int result = 0;
             Dictionary<string, string>.KeyCollection keys = dic.Keys;
             string[] exclude = new string[] { this.Mtime, this.Mtag, this.Mlocation, this.Mnote, this.Mobject, "Timestamp", "Tag", "Location", "Note", "Object" };
-            foreach (var keyO in keys)
+            foreach (string key in keys)
             {
-                string key = keyO.ToString();
                 if (!exclude.Any(t => t == key))
                 {
                     result++;
@@ -703,14 +696,12 @@ namespace NorteDor
         private Dictionary<string, string> GetMeasurementValues(BindableDynamicDictionary bd)
         {
             string[] dp = bd.GetDynamicMemberNames().ToArray();
-            dynamic dynObj;
             Dictionary<string, string> dic = new Dictionary<string, string>();
             foreach (var member in dp)
             {
                 // The key is added by member name, so each dynamic member appears once. A null
                 // member value would throw here.
                 dic.Add(member, bd[member].ToString());
-                dynObj = bd[member];
             }
             return dic;
         }

@@ -110,8 +110,7 @@ namespace NorteDor
 						}
 					}
 				}
-				dynamic item2 = bdd;
-				setPreviewCollection.Add(item2);
+				setPreviewCollection.Add(bdd);
 			}
 			return setPreviewCollection;
 		}

@@ -128,7 +128,6 @@ namespace NorteDor
 				string rowSep = export.RowSeparator;
 				string format = export.Datetimeformat;
 				string hedCheckBoxT = export.ShowHeaders.ToString();
-				string key = searchList.Key;
 				string obj = searchList.Obj;
 				string tag = searchList.Tag;
 				int take = searchList.Take;
@@ -163,7 +162,6 @@ namespace NorteDor
 				string rowSep = export.RowSeparator;
 				string format = export.Datetimeformat;
 				string hedCheckBoxT = export.ShowHeaders.ToString();
-				string key = searchList.Key;
 				string obj = searchList.Obj;
 				string tag = searchList.Tag;
 				int take = searchList.Take;
