@@ -828,13 +828,13 @@ namespace NorteDor
         
         private void GenerateColumn(object sender)
         {
-            DataGrid column = sender as DataGrid;
+            DataGrid dataGrid = sender as DataGrid;
 
             DataTemplate templ = new DataTemplate();
 
             templ.VisualTree = new FrameworkElementFactory(typeof(TextBlock));
             templ.VisualTree.SetValue(TextBlock.TextProperty, "New Header");
-            column.Columns[0].HeaderTemplate = templ;
+            dataGrid.Columns[0].HeaderTemplate = templ;
         }
         #endregion
         #endregion
@@ -1061,18 +1061,18 @@ namespace NorteDor
             if (lv.SelectedItems.Count != 0)
             {
                 //Get all selected items
-                Collection<SensorViewModel> tbrList = new Collection<SensorViewModel>();
+                Collection<SensorViewModel> selectedSensors = new Collection<SensorViewModel>();
                 StringBuilder sb = new StringBuilder();
 
                 for (int i = 0; i < lv.SelectedItems.Count; i++)
                 {
-                    tbrList.Add((SensorViewModel)lv.SelectedItems[i]);
+                    selectedSensors.Add((SensorViewModel)lv.SelectedItems[i]);
                 }
 
                 //Build string
                 foreach (SensorViewModel item in collection)
                 {
-                    if (tbrList.Contains(item))
+                    if (selectedSensors.Contains(item))
                     {
                         sb.AppendLine(item.Tag.ToString());
                     }
@@ -1449,13 +1449,13 @@ namespace NorteDor
         private string WriteNewHeader()
         {
             this.IsEnabled = false;
-            string BookMarkString = "";
+            string headerName = "";
             //Menu 
             SaveWindow popup = new SaveWindow("Set column window", "Ok", "Set new column name");
             bool? isTrue = popup.ShowDialog();
             if (isTrue == true && isTrue != null)
             {
-                BookMarkString = popup.ResponseText;
+                headerName = popup.ResponseText;
                 this.IsEnabled = true;
             }
             else
@@ -1463,7 +1463,7 @@ namespace NorteDor
                 this.IsEnabled = true;
             }
 
-            return BookMarkString;
+            return headerName;
         }
 
         private void menuItemRename_Click(object sender, RoutedEventArgs e)

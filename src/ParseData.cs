@@ -465,7 +465,7 @@ namespace NorteDor
             try
             {
                 double Latitude = 0.0;
-                double Longtitude = 0.0;
+                double Longitude = 0.0;
                 string str_timestamp = getKey(measurement, this.Mtime);
                 
                 if (str_timestamp=="")
@@ -500,7 +500,7 @@ namespace NorteDor
                 {
                     double[] values = ParseLocation(location, ' ');
                     Latitude = values[0];
-                    Longtitude = values[1];
+                    Longitude = values[1];
                 }
                 string note = getKey(measurement, this.Mnote);
                 if (note == "")
@@ -518,9 +518,9 @@ namespace NorteDor
 
                 // ParseLocation has already enforced these ranges; this check also keeps Location
                 // null when no location was given.
-                if ((Latitude >= -90 && Latitude <= 90) && (Longtitude >= -180 && Longtitude <= 180) && location!="")
+                if ((Latitude >= -90 && Latitude <= 90) && (Longitude >= -180 && Longitude <= 180) && location!="")
                 {
-                    mm.Location = new Location() { Latitude = Latitude, Longitude = Longtitude };
+                    mm.Location = new Location() { Latitude = Latitude, Longitude = Longitude };
                 }
 
                 // Every remaining column becomes a sensor DataModel. Columns under the configured

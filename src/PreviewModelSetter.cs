@@ -81,7 +81,7 @@ namespace NorteDor
 
 			PropertyInfo[] pms = pm.GetProperties();
 
-			MeasurementModel fsttaCount = model.FirstOrDefault();
+			MeasurementModel firstMeasurement = model.FirstOrDefault();
 
 
 			foreach (PreviewModel item in collection)
@@ -97,9 +97,9 @@ namespace NorteDor
 					}
 					else
 					{
-						// fsttaCount is null when model is empty, so this needs at least one
+						// firstMeasurement is null when model is empty, so this needs at least one
 						// measurement whenever collection holds rows.
-						foreach (DataModel dm in fsttaCount.Data)
+						foreach (DataModel dm in firstMeasurement.Data)
 						{
 							if (dm.Tag == pi.Name)
 							{
@@ -186,7 +186,7 @@ namespace NorteDor
 		{
 			List<PreviewModel> retList = new List<PreviewModel>();
 			PreviewModel pm = new PreviewModel();
-			int helpVariable = 0;
+			int rowCount = 0;
 			int dbLimit = 100;
 			if (ExportMod.Average > 1)
 			{
@@ -210,8 +210,8 @@ namespace NorteDor
 					}
 				}
 				retList.Add(pm);
-				helpVariable++;
-				if (helpVariable >= dbLimit)
+				rowCount++;
+				if (rowCount >= dbLimit)
 				{
 					break;
 				}

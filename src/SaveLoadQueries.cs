@@ -16,25 +16,25 @@ namespace NorteDor
 		private void CreateIfMissing()
 		{
 			String localAppFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-			string path2 = localAppFolder + @"\" + "TorvinorMeasurements";
-			if (!Directory.Exists(path2))
+			string folder = localAppFolder + @"\" + "TorvinorMeasurements";
+			if (!Directory.Exists(folder))
 			{
-				Directory.CreateDirectory(path2);
+				Directory.CreateDirectory(folder);
 			}
 		}
 
 		public string GetPath()
 		{
 			String localAppFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-			string path2 = localAppFolder + @"\" + "TorvinorMeasurements" + @"\" + "queries.txt";
-			return path2;
+			string path = localAppFolder + @"\" + "TorvinorMeasurements" + @"\" + "queries.txt";
+			return path;
 		}
 
 		public string GetTempPath()
 		{
 			String localAppFolder = System.Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-			string path2 = localAppFolder + @"\" + "TorvinorMeasurements" + @"\" + "temp.txt";
-			return path2;
+			string path = localAppFolder + @"\" + "TorvinorMeasurements" + @"\" + "temp.txt";
+			return path;
 		}
 
 		public ObservableCollection<SavedQueryModel> SavedQueriesToListView()
@@ -74,7 +74,7 @@ namespace NorteDor
 			{
 				string line;
 				int lineCount = 0;
-				int index2 = index + 1;
+				int lineNumber = index + 1;
 				using (StreamReader reader = new StreamReader(GetPath()))
 				{
 					using (StreamWriter writer = new System.IO.StreamWriter(GetTempPath()))
@@ -82,7 +82,7 @@ namespace NorteDor
 						while ((line = reader.ReadLine()) != null)
 						{
 							lineCount++;
-							if (lineCount != index2)
+							if (lineCount != lineNumber)
 							{
 								writer.WriteLine(line);
 							}
@@ -127,7 +127,7 @@ namespace NorteDor
 				string columnSep = export.ColumnSeparator;
 				string rowSep = export.RowSeparator;
 				string format = export.Datetimeformat;
-				string hedCheckBoxT = export.ShowHeaders.ToString();
+				string showHeaders = export.ShowHeaders.ToString();
 				string obj = searchList.Obj;
 				string tag = searchList.Tag;
 				int take = searchList.Take;
@@ -135,7 +135,7 @@ namespace NorteDor
 				string timerangeE = searchList.TimerangeEnd;
 
 				StreamWriter writer = new StreamWriter(GetPath(), append: true);
-				writer.WriteLine("{0}¤{1}¤{2}¤{3}¤{4}¤{5}¤{6}¤{7}¤{8}¤{9}¤{10}¤", sensorsToSave, obj, tag, take, timerangeS, timerangeE, columnSep, rowSep, format, hedCheckBoxT, saveName);
+				writer.WriteLine("{0}¤{1}¤{2}¤{3}¤{4}¤{5}¤{6}¤{7}¤{8}¤{9}¤{10}¤", sensorsToSave, obj, tag, take, timerangeS, timerangeE, columnSep, rowSep, format, showHeaders, saveName);
 				writer.Close();
 			}
 		}
@@ -161,13 +161,13 @@ namespace NorteDor
 				string columnSep = export.ColumnSeparator;
 				string rowSep = export.RowSeparator;
 				string format = export.Datetimeformat;
-				string hedCheckBoxT = export.ShowHeaders.ToString();
+				string showHeaders = export.ShowHeaders.ToString();
 				string obj = searchList.Obj;
 				string tag = searchList.Tag;
 				int take = searchList.Take;
 				string timerangeS = searchList.TimerangeStart;
 				string timerangeE = searchList.TimerangeEnd;
-				writer.WriteLine("{0}¤{1}¤{2}¤{3}¤{4}¤{5}¤{6}¤{7}¤{8}¤{9}¤{10}¤", sensorsToSave, obj, tag, take, timerangeS, timerangeE, columnSep, rowSep, format, hedCheckBoxT, saveName);
+				writer.WriteLine("{0}¤{1}¤{2}¤{3}¤{4}¤{5}¤{6}¤{7}¤{8}¤{9}¤{10}¤", sensorsToSave, obj, tag, take, timerangeS, timerangeE, columnSep, rowSep, format, showHeaders, saveName);
 				writer.Close();
 
 				StreamReader tempreader = new StreamReader(GetTempPath());
