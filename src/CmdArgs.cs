@@ -220,7 +220,7 @@ namespace NorteDor
                 return null;
             if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out datetime))
                 throw new ParseException(name + " must be a date and time, not " + value);
-            return (DateTimeOffset?)datetime;
+            return datetime;
         }
     }
 }
